@@ -30,6 +30,7 @@ namespace UnityEngine {
 		public static Vector3 operator *(float f, Vector3 a) { return a * f; }
 		public static Vector3 operator /(Vector3 a, float f) { return new Vector3(a.x / f, a.y / f, a.z / f); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
+		public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
 	}
 
 	public record struct Rect(float x, float y, float width, float height);
