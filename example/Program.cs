@@ -14,7 +14,6 @@ public static class Program {
 		string lastLog = null, level = null;
 		bool raced = false;
 		for (int frame = 1; frame <= 25 * 30; frame++) {
-			Input.held.Add(KeyCode.UpArrow);
 			Host.Frame();
 			foreach (string line in Host.log.Where(line => line != lastLog)) Console.WriteLine("  log: " + (lastLog = line));
 			Host.log.Clear();
@@ -29,7 +28,10 @@ public static class Program {
 				PlayerPrefs.SetInt(GameSettings.CIRCUIT_SELECTED, circuit);
 				Application.LoadLevel("LevelLoader");
 			} else if (level == "home" || !Scenes.levels.ContainsKey(level)) break;
-			else if (level.StartsWith("Circuit")) raced = true;
+			else if (level.StartsWith("Circuit")) {
+				raced = true;
+				Input.held.Add(KeyCode.UpArrow);
+			}
 		}
 		Console.WriteLine("last level requested: " + level);
 		Prefs();
