@@ -10,6 +10,7 @@ public class RacerPosition : MonoBehaviour
 	private float lastLapPercent;
 	private int percentCounter;
 	public bool isWrongDirection;
+	private bool lapCounted;
 	public bool isInit;
 	private int racePathCount;
 	public AIMotorMapping aiMotorMapping;
@@ -213,6 +214,7 @@ public class RacerPosition : MonoBehaviour
 				// so it is treated as coming from 0.
 				if (!iscomputer && lastpointid == racePathCount && id == 1) {
 					lastpointid = 0;
+					lapCounted = false;
 				}
 				// Going from the first checkpoint to the last is a backward wrap, and N+1 makes it
 				// compare as going backwards.
@@ -236,14 +238,15 @@ public class RacerPosition : MonoBehaviour
 					}
 				}
 				// A lap counts on reaching the last checkpoint while going forwards, and only for
-				// the player.
-				if (id >= racePathCount && isWrongDirection == false) {
+				// the player, once until the first checkpoint is passed again.
+				if (id >= racePathCount && isWrongDirection == false && !lapCounted) {
 					if (!iscomputer) {
 						laps++;
 					}
 					if (!iscomputer) {
 						gameObject.SendMessage ("sumalaps", laps);
 					}
+					lapCounted = true;
 				}
 				lastpointid = id;
 			}

@@ -54,6 +54,10 @@ public class RacerPositionTests {
 		Hits(racer, "3", "4");
 		Assert.False(racer.isWrongDirection);
 		Assert.Equal(1, racer.laps);
+		// Backing onto "3" and crossing "4" again is not another lap.
+		Hits(racer, "3", "4");
+		Assert.False(racer.isWrongDirection);
+		Assert.Equal(1, racer.laps);
 		racer.FinishRace();
 		Assert.False(car.readUserInput);
 		racer.setJuegoAcabado();
