@@ -78,6 +78,7 @@ public class GameManager : MonoBehaviour {
 	public float musicVolume = 0.5f;
 
 	private bool _isSound = false;
+	private bool _isCounterPaused = false;
 
 	public UISprite contraDirection;
 
@@ -489,17 +490,22 @@ public class GameManager : MonoBehaviour {
 				guiMenuContainer.SetActiveRecursively( true );
 				guiMenuInstructions.SetActiveRecursively( false );
 				guiMenuConfirm.SetActiveRecursively( false );
-				if( !isPlaying ) audioCounter.Pause();
+				if( !isPlaying && audioCounter.isPlaying ){
+					audioCounter.Pause();
+					_isCounterPaused = true;
+				}
 				AudioListener.volume = 0;
 				// Setting timeScale to 0 freezes physics, iTween and WaitForSeconds. The countdown
-				// sound only plays before the race starts, so it is paused only then.
+				// sound only plays before the race starts, so it is paused only then, and only a
+				// paused countdown plays on at Continue.
 				Time.timeScale = 0;
 			break;			
 			
 			case "BtnContinue":
 				guiMenuContainer.SetActiveRecursively( false );
 				Time.timeScale = 1;
-				if( !isPlaying ) audioCounter.Play();
+				if( _isCounterPaused ) audioCounter.Play();
+				_isCounterPaused = false;
 				// Volume comes back only if sound is on. The toggle below changes the preference
 				// but not the current volume.
 				if( _isSound ) AudioListener.volume = 1;
