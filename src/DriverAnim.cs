@@ -30,7 +30,7 @@ public class DriverAnim : MonoBehaviour
 	private bool giravaDreta;
 	private bool retornGirar;
 	private bool procesCutre = false;
-	private string animPenjat;
+	private string animPenjat = "Penjat";
 	private bool canviPenjar;
 	int penjatCntr;
 	int tempsPenjatCanvi;
