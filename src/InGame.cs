@@ -65,7 +65,7 @@ public class InGame : MonoBehaviour {
 
 	public int numeroLaps = 1;
 
-	Hashtable ht = new Hashtable();
+	Hashtable htBarreres = new Hashtable();
 	Hashtable htCotxe = new Hashtable();
 
 	public int retoConstant;
@@ -98,11 +98,11 @@ public class InGame : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		// Both tweens turn to y -180 over one second. ht opens the start barriers and htCotxe
-		// spins the hero car after a win.
-		ht.Add ("y",-180);
-		ht.Add ("time", 1);
-		ht.Add ("easetype", iTween.EaseType.easeInOutSine);
+		// Both tweens turn to y -180 over one second. htBarreres opens the start barriers and
+		// htCotxe spins the hero car after a win.
+		htBarreres.Add ("y",-180);
+		htBarreres.Add ("time", 1);
+		htBarreres.Add ("easetype", iTween.EaseType.easeInOutSine);
 
 		htCotxe.Add ("y",-180);
 		htCotxe.Add ("time", 1);
@@ -347,18 +347,16 @@ public class InGame : MonoBehaviour {
 
 	private void obrirBarreres(){
 
-		Vector3 angleBarreres = new Vector3(270f,-180,0f);
-
 		foreach (Transform child in barreresD.transform)
 		{
 			GameObject myChild = child.gameObject;
-			iTween.RotateTo(myChild, ht  );
+			iTween.RotateTo(myChild, htBarreres  );
 		}
 
 		foreach (Transform child in barreresE.transform)
 		{
 			GameObject myChild = child.gameObject;
-			iTween.RotateTo(myChild, ht  );
+			iTween.RotateTo(myChild, htBarreres  );
 		}
 
 	}
@@ -379,10 +377,7 @@ public class InGame : MonoBehaviour {
 		// Updated every 0.3 s. FinJugar reads it as the final position.
 		heroPosition = pos;
 
-		string SpriString;
-		SpriString = heroPosition.ToString();
-
-		tfPos.spriteId = tfPos.GetSpriteIdByName(SpriString);
+		tfPos.spriteId = tfPos.GetSpriteIdByName(heroPosition.ToString());
 		
 		StartCoroutine("CheckPosition");
 
