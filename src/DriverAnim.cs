@@ -56,9 +56,7 @@ public class DriverAnim : MonoBehaviour
 		
 		// velocitat is twice the rigidbody speed, rounded. For example, 23.4 gives 47. The
 		// thresholds 40 and 60 are in these units, and velocitat is 0 only below a speed of 0.25.
-		float velrealRev= (rigidbody.velocity.magnitude*2);
-		float velrealREVround = Mathf.Round(velrealRev);
-		velocitat=velrealREVround;
+		velocitat=Mathf.Round(rigidbody.velocity.magnitude*2);
 		// Every 300 frames, animPenjat switches between "Penjat" and "Impuls". The counter counts
 		// frames, so the period depends on frame rate.
 		if (penjatCntr>=tempsPenjatCanvi)
