@@ -52,7 +52,7 @@ public class GameManager : MonoBehaviour {
 	public UIButton btnAccelerate;
 	public UIButton btnBrake;
 
-	private List< Ray > ray;
+	private List< Ray > rays;
 	private List< Vector2 > inputPositions;
 	private int _gear = 1;
 	private bool _isWebPlayer = false;
@@ -387,21 +387,21 @@ public class GameManager : MonoBehaviour {
 			// hit only sets a flag to 1.
 			bool isTouch = false;
 			
-			ray = new List< Ray >();		
+			rays = new List< Ray >();		
 			inputPositions = new List< Vector2 >();
 			
 			_acceleration = 0;
 			_brake = 0;
 			
 			if ( Input.GetMouseButton(0) ){
-				ray.Add(guiCamera.ScreenPointToRay(Input.mousePosition));
+				rays.Add(guiCamera.ScreenPointToRay(Input.mousePosition));
 				inputPositions.Add( Input.mousePosition );			
 				isTouch = true;
 			}
 			
 			if (Input.touchCount > 0){
 				for(int i = 0; i < Input.touchCount; i ++){
-					ray.Add(guiCamera.ScreenPointToRay(Input.GetTouch(i).position));
+					rays.Add(guiCamera.ScreenPointToRay(Input.GetTouch(i).position));
 				}
 				
 				isTouch = true;
@@ -409,7 +409,7 @@ public class GameManager : MonoBehaviour {
 			
 			if( isTouch ){
 				
-				for(int i = 0; i < ray.Count; i++){
+				for(int i = 0; i < rays.Count; i++){
 					
 					RaycastHit hit;
 					
@@ -417,7 +417,7 @@ public class GameManager : MonoBehaviour {
 					// on-screen pedals.
 					int layerMask = 1 << 12;
 					
-					if (Physics.Raycast(ray[i], out hit,Mathf.Infinity,layerMask)){
+					if (Physics.Raycast(rays[i], out hit,Mathf.Infinity,layerMask)){
 						GameObject hitGo = hit.collider.gameObject;						
 						
 						Debug.Log(hitGo);
